@@ -34,7 +34,7 @@ namespace GTA
 
         public static void DisplayText(string text, int duration)
         {
-            Console.WriteLine(text);
+            DisplayText(text);
         }
     }
 
