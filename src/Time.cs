@@ -96,7 +96,9 @@ namespace TimeMod
                     }
                     if (t.Key == key_TimeShiftFast && can_FastMotion == true)
                     {
-                        if (time_Current == time_Normal)
+                        // A level 1 of exactly 1.0 equals normal, so from it stepping goes on to
+                        // level 2 rather than back to level 1.
+                        if (time_Current == time_Normal && time_Current != time_Fast_Setting1)
                         {
                             time_Current = time_Fast_Setting1;
                         }
