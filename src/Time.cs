@@ -22,8 +22,8 @@ namespace TimeMod
             time_Fast_Setting2 = Settings.GetValueFloat("TimeFastSetting2", "Values", 2.0F);
             time_Fast_Setting3 = Settings.GetValueFloat("TimeFastSetting3", "Values", 3.0F);
             Interval = 100;
-            this.Tick += new System.EventHandler(TimeTick);
-            this.KeyDown += new GTA.KeyEventHandler(TimeKey);
+            this.Tick += TimeTick;
+            this.KeyDown += TimeKey;
         }
         
         public void TimeTick(object sender, EventArgs t)
