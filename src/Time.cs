@@ -32,7 +32,7 @@ namespace TimeMod
             // game takes it up within one 100 ms interval.
             GTA.Game.TimeScale = time_Current;
             // Any slow level at 1.0 or above blocks all slow stepping, e.g. 0.75, 0.5 and 1.0.
-            if (time_Slow_Setting1 >= 1.0 || time_Slow_Setting2 >= 1.0 || time_Slow_Setting3 >= 1.0)
+            if (time_Slow_Setting1 >= time_Normal || time_Slow_Setting2 >= time_Normal || time_Slow_Setting3 >= time_Normal)
             {
                 can_SlowMotion = false;
             }
@@ -41,7 +41,7 @@ namespace TimeMod
                 can_SlowMotion = true;
             }
             // A fast level of exactly 1.0 is accepted. Only values below 1.0 block fast stepping.
-            if (time_Fast_Setting1 < 1.0 || time_Fast_Setting2 < 1.0 || time_Fast_Setting3 < 1.0)
+            if (time_Fast_Setting1 < time_Normal || time_Fast_Setting2 < time_Normal || time_Fast_Setting3 < time_Normal)
             {
                 can_FastMotion = false;
             }
@@ -119,9 +119,9 @@ namespace TimeMod
                     }
                     // Runs after the slow block, which left time_Current unchanged because a fast
                     // value matches none of its branches.
-                    if (t.Key == key_TimeShiftSlow && time_Current > 1.0)
+                    if (t.Key == key_TimeShiftSlow && time_Current > time_Normal)
                         GTA.Game.DisplayText("Cannot change to Slow-Motion if Fast-Motion is already enabled.\nChange to Normal TimeMode first.", 4000);
-                    if (t.Key == key_TimeShiftFast && time_Current < 1.0)
+                    if (t.Key == key_TimeShiftFast && time_Current < time_Normal)
                         GTA.Game.DisplayText("Cannot change to Fast-Motion if Slow-Motion is already enabled.\nChange to Normal TimeMode first.", 4000);
                 }
             }
